@@ -1,0 +1,3 @@
+namespace Desktop.WinForms;
+
+public sealed class AudioDocumentForm(string path, Action<Exception, string> exceptionReporter) : MediaDocumentForm(path, exceptionReporter);

@@ -1,0 +1,3 @@
+namespace Desktop.WinForms;
+
+public class VideoDocumentForm(string path, Action<Exception, string> exceptionReporter) : MediaDocumentForm(path, exceptionReporter);

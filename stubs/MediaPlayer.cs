@@ -1,0 +1,17 @@
+// Stand-in for the media player (sound and video output, which these machines lack): it opens the file and keeps
+// the play/stop state; it decodes and plays nothing.
+namespace Desktop.Media;
+
+public sealed class MediaPlayer
+{
+    public MediaPlayer(string path)
+    {
+        File.OpenRead(path).Dispose();
+    }
+
+    public string State { get; private set; } = "Stopped";
+
+    public string Play() => State = "Playing";
+
+    public string Stop() => State = "Stopped";
+}
