@@ -36,5 +36,5 @@ public abstract class SharedFileDocumentForm : Form
         Text = text.Replace("\r\n", "\n").Replace("\n", Environment.NewLine)
     };
 
-    internal static DataGridView CreateGrid(System.Data.DataTable table) => new() { Dock = DockStyle.Fill, DataSource = table, ReadOnly = true };
+    internal static DataGridView CreateGrid(System.Data.DataTable table) => new() { Dock = DockStyle.Fill, DataSource = table, ReadOnly = true, AllowUserToAddRows = false };
 }
