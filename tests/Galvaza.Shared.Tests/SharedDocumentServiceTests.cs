@@ -129,7 +129,7 @@ public sealed class SharedDocumentServiceTests
     public void UnreadableFile_IsShownAsAnErrorDocumentByTheDefaultReporter()
     {
         Documents.OpenFile(_workspace, Write("broken.json", "{"), _layout);
-        Assert.Contains("JsonReaderException", Describe(_workspace.MdiChildren.Single(form => form.Text == "Open broken.json failed")));
+        Assert.Contains("JsonReaderException", Describe(_workspace.MdiChildren.Single(form => form.Visible && form.Text == "Open broken.json failed")));
     }
 
     private string Write(string name, string text)
