@@ -27,7 +27,7 @@ public sealed class ImageDocumentForm(string displayName, string extension, Func
             var bytes = new MemoryStream(await loadImageBytes(_cancellation.Token));
             if (extension.Equals(".webp", StringComparison.OrdinalIgnoreCase))
             {
-                using var webp = SixLabors.ImageSharp.Image.Load(bytes.ToArray());
+                using var webp = SixLabors.ImageSharp.Image.Load(bytes);
                 bytes = new MemoryStream();
                 webp.Save(bytes, new SixLabors.ImageSharp.Formats.Bmp.BmpEncoder());
             }
