@@ -1,5 +1,4 @@
-// Stand-in for the media player (sound and video output, which these machines lack): it opens the file and keeps
-// the play/stop state; it decodes and plays nothing.
+// Stand-in for the media player: it opens the file and keeps the play/stop state; it plays nothing.
 namespace Desktop.Media;
 
 public sealed class MediaPlayer

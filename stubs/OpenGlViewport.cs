@@ -1,4 +1,4 @@
-// Stand-in for the OpenGL viewport (a renderer): it draws the triangles' edges with GDI+ in a front view scaled to fit.
+// Stand-in for the OpenGL viewport: it draws the triangles' edges with GDI+.
 namespace Desktop.Documents.OpenGL;
 
 public sealed class OpenGlViewport(List<float[]> triangles) : Control

@@ -151,6 +151,6 @@ public sealed class SharedDocumentService : ISharedDocumentService
     private static void ReportException(Exception exception, string action)
     {
         Log.Error(exception, "Action {Action} failed", action);
-        SharedExceptionDocuments.Show(Form.ActiveForm ?? throw new InvalidOperationException("No active window is available to report the file error."), action, exception);
+        SharedExceptionDocuments.Show(Form.ActiveForm ?? Application.OpenForms.Cast<Form>().LastOrDefault(form => form.IsMdiContainer) ?? throw new InvalidOperationException("No active window is available to report the file error."), action, exception);
     }
 }

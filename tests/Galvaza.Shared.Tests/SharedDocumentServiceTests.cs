@@ -6,7 +6,7 @@ using Desktop.Documents.OpenGL;
 using Desktop.WinForms;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
-using ImageSharp = SixLabors.ImageSharp;
+using SixLabors.ImageSharp;
 using UglyToad.PdfPig.Writer;
 using Xunit;
 
@@ -29,7 +29,7 @@ public sealed class SharedDocumentServiceTests
     public void OpenFile_ShowsEachFileInItsViewerAndReactivatesIt()
     {
         new Bitmap(4, 4).Save(Path.Combine(_folder, "picture.png"), ImageFormat.Png);
-        ImageSharp.ImageExtensions.SaveAsWebp(ImageSharp.Image.Load(Path.Combine(_folder, "picture.png")), Path.Combine(_folder, "picture.webp"));
+        SixLabors.ImageSharp.Image.Load(Path.Combine(_folder, "picture.png")).SaveAsWebp(Path.Combine(_folder, "picture.webp"));
         using (ZipArchive zip = ZipFile.Open(Path.Combine(_folder, "pack.zip"), ZipArchiveMode.Create))
         {
             zip.CreateEntry("inner.txt");
@@ -130,6 +130,12 @@ public sealed class SharedDocumentServiceTests
     {
         Documents.OpenFile(_workspace, Write("broken.json", "{"), _layout);
         Assert.Contains("JsonReaderException", Describe(_workspace.MdiChildren.Single(form => form.Visible && form.Text == "Open broken.json failed")));
+        var camera = new TaskCompletionSource<byte[]>();
+        Documents.OpenImageSource(_workspace, "camera-2", "Camera", ".png", _ => camera.Task, _layout);
+        _workspace.Hide();
+        camera.SetException(new IOException());
+        Application.DoEvents();
+        Assert.Contains(_workspace.MdiChildren, form => form.Text == "Open Camera failed");
     }
 
     private string Write(string name, string text)

@@ -30,6 +30,7 @@ public sealed class ImageDocumentForm(string displayName, string extension, Func
                 using var webp = SixLabors.ImageSharp.Image.Load(bytes);
                 bytes = new MemoryStream();
                 webp.Save(bytes, new SixLabors.ImageSharp.Formats.Bmp.BmpEncoder());
+                bytes.Position = 0;
             }
 
             view.Image = extension.Equals(".svg", StringComparison.OrdinalIgnoreCase) ? SvgDocument.Open<SvgDocument>(bytes).Draw() : Image.FromStream(bytes);
