@@ -8,7 +8,7 @@ public sealed class FileBrowserDocumentForm(string rootFolder, Action<string> op
         var files = new ListBox();
         files.Items.AddRange(Directory.GetFiles(path, "*", SearchOption.AllDirectories).OrderBy(file => file).ToArray<object>());
         files.DoubleClick += (_, _) => Open(files.SelectedItem);
-        files.KeyDown += (_, e) => Open(e.KeyCode == Keys.Enter ? files.SelectedItem : null);
+        files.KeyDown += (_, e) => { if (e.KeyCode == Keys.Enter) Open(files.SelectedItem); };
         return files;
     }
 
